@@ -242,8 +242,8 @@ public partial class Admin_MF_frmMandateReport : FT.BasePage
                 txtStartTime.Value = MFConfigManager.MF_ORDERBOOK_DEFAULT_FROMTIME_RANGE + ":00";
                 txtEndTime.Value = MFConfigManager.MF_ORDERBOOK_DEFAULT_TOTIME_RANGE + ":00";
 
-                BindData(0);
                 BindMandateType();
+                BindData(0);
                 imgExcel.ImageUrl = IMAGESFolder + "excel.gif";
             }
             if (!GenericConfigManager.IsAdminUser)
@@ -536,7 +536,7 @@ public partial class Admin_MF_frmMandateReport : FT.BasePage
             iTextSharp.text.pdf.PdfReader pdfReader = new iTextSharp.text.pdf.PdfReader(pdftemplate);
 
             System.Text.StringBuilder strBuilder = new System.Text.StringBuilder();
-            foreach (DictionaryEntry de in pdfReader.AcroFields.Fields)
+            foreach (KeyValuePair<string, AcroFields.Item> de in pdfReader.AcroFields.Fields)
             {
                 strBuilder.Append(de.Key.ToString() + System.Environment.NewLine);
             }
@@ -592,10 +592,11 @@ public partial class Admin_MF_frmMandateReport : FT.BasePage
 
                 pdfReader = new iTextSharp.text.pdf.PdfReader(pdftemplate);
 
-                iTextSharp.text.pdf.PdfStamper pdfStamper = new iTextSharp.text.pdf.PdfStamper(pdfReader, new System.IO.FileStream(newFile, System.IO.FileMode.Create));
+                System.IO.FileStream fsNewFile = new System.IO.FileStream(newFile, System.IO.FileMode.Create);
+                iTextSharp.text.pdf.PdfStamper pdfStamper = new iTextSharp.text.pdf.PdfStamper(pdfReader, fsNewFile);
                 iTextSharp.text.pdf.AcroFields pdfFormFields = pdfStamper.AcroFields;
 
-                Dictionary<string, string> info = pdfReader.Info;
+                Dictionary<string, string> info = (Dictionary<string, string>)pdfReader.Info;
 
 
                 pdfFormFields.SetField("txtUMRN", umrn);
@@ -639,6 +640,7 @@ public partial class Admin_MF_frmMandateReport : FT.BasePage
 
                 pdfStamper.FormFlattening = true;
                 pdfStamper.Close();
+                fsNewFile.Close();
 
                 Response.ContentType = "Application/pdf";
                 Response.AppendHeader("Content-Disposition", "attachment; filename=" + sClientID + "_" + sMandateId + ".pdf");
