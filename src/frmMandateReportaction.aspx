@@ -7,7 +7,7 @@
 <body>
 <form id="form1" runat="server">
 <h3>Mandate Report</h3>
-<asp:Panel ID="ClientSeearch" runat="server"><%= strGroupIdText %> / <uc:ClientIdSearchUC ID="ClientIdSearchUC" runat="server" /></asp:Panel>
+<asp:Panel ID="ClientSeearch" runat="server">Client Id / <%= strGroupIdText %> <uc:ClientIdSearchUC ID="ClientIdSearchUC" runat="server" /></asp:Panel>
 <table>
 <tr><td>Bank</td><td><asp:DropDownList ID="ddlBankName" runat="server" /></td>
 <td>Mandate Type</td><td><asp:DropDownList ID="ddlMandateType" runat="server" /></td>

@@ -1,3 +1,3 @@
 <%@ Control Language="C#" AutoEventWireup="true" CodeFile="ClientIdSearchUC.ascx.cs" Inherits="UserControls_ClientIdSearchUC" %>
-Client Id <asp:TextBox ID="txtClientId" runat="server" MaxLength="20" />
+<asp:TextBox ID="txtClientId" runat="server" MaxLength="20" />
 <asp:DropDownList ID="ddlGroupId" runat="server" />
