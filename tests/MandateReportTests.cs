@@ -59,7 +59,8 @@ public class MandateReportTests
     static byte[] Gzip(string strText)
     {
         MemoryStream ms = new MemoryStream();
-        using (GZipStream gz = new GZipStream(ms, CompressionMode.Compress)) gz.Write(Encoding.UTF8.GetBytes(strText), 0, strText.Length);
+        byte[] bytText = Encoding.UTF8.GetBytes(strText);
+        using (GZipStream gz = new GZipStream(ms, CompressionMode.Compress)) gz.Write(bytText, 0, bytText.Length);
         return ms.ToArray();
     }
 
