@@ -1,7 +1,6 @@
 // Stand-in for Microsoft.Practices.EnterpriseLibrary.Data (not served here): the two members the site
 // calls, handing on to MySqlConnector, with MariaDB standing in for SQL Server.
 using System;
-using System.Configuration;
 using System.Data;
 using System.Linq;
 using MySqlConnector;
@@ -11,11 +10,11 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
     public static class DatabaseFactory
     {
         /// <summary>
-        /// A database from a connection string, or from the name of one in the config when bIsConnectionString is false
+        /// A database from a connection string (every caller passes one, with true)
         /// </summary>
-        public static Database CreateDatabase(string strName, bool bIsConnectionString)
+        public static Database CreateDatabase(string strConnectionString, bool bIsConnectionString)
         {
-            return new Database(bIsConnectionString ? strName : ConfigurationManager.ConnectionStrings[strName].ConnectionString);
+            return new Database(strConnectionString);
         }
     }
 
