@@ -327,6 +327,10 @@ public partial class Admin_MF_frmMandateReport : FT.BasePage
                 strAttachmentHeader = "FundTransfer.xls";
                 strLogFilePath = hidExcelPath.Value;
             }
+            if (!Path.GetFullPath(strLogFilePath).StartsWith(Server.MapPath("~/MF/Mandate/"), StringComparison.Ordinal))
+            {
+                throw new UnauthorizedAccessException(strLogFilePath);
+            }
 
             Response.ContentType = "APPLICATION/OCTET-STREAM";
             String Header = "Attachment; Filename=\"" + strAttachmentHeader + "\"";
