@@ -20,7 +20,7 @@
 <asp:Button ID="btnClear" runat="server" Text="Clear" OnClick="btnClear_Click" />
 <asp:ImageButton ID="imgExcel" runat="server" AlternateText="Export to Excel" OnClick="imgExcel_Click" /></td></tr>
 </table>
-<asp:Label ID="lblMessage" runat="server" ForeColor="Red" />
+<asp:Label ID="lblMessage" runat="server" ForeColor="Red" EnableViewState="false" />
 <asp:Label ID="lblMsg1" runat="server" /><asp:LinkButton ID="lnkDownloadExcel" runat="server" Text="Download Excel" OnClick="DownloadLog" />
 <asp:Label ID="lblMsg2" runat="server" /><asp:LinkButton ID="lnkDownloadRemitt" runat="server" Text="Download Remittance" />
 <asp:Label ID="lblMsg3" runat="server" /><asp:LinkButton ID="lnkDownloadDBF" runat="server" Text="Download DBF" OnClick="DownloadLog" />

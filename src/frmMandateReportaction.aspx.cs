@@ -420,6 +420,12 @@ public partial class Admin_MF_frmMandateReport : FT.BasePage
                 }
             }
             Bindtransactionlist();
+            if (dsTrans == null)
+            {
+                grdMandateReport.Visible = false;
+                lblMessage.Text = "Mandates could not be listed.";
+                return;
+            }
             grdMandateReport.DataSource = dsTrans.Tables[0];
             grdMandateReport.Visible = true;
             grdMandateReport.PageIndex = intpageindex;
@@ -509,6 +515,7 @@ public partial class Admin_MF_frmMandateReport : FT.BasePage
         catch (Exception ex)
         {
             ErrorLog.WriteLog("frmMandateReportaction.aspx", "GetFields", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
+            throw;
         }
     }
 
@@ -530,7 +537,7 @@ public partial class Admin_MF_frmMandateReport : FT.BasePage
     protected void GenerateReport(int iId, string strConnectionString, string strMandateType, string strFromDate, string strToDate, string strClientId, string strGroupId, string strMandateStatus)
     {
         GenericResponse response = MFManager.GetMandateReport(iId, strConnectionString, strMandateType, strFromDate, strToDate, strBankName, strClientId, strGroupId, strMandateStatus, "", false);
-        if (response.ResponseStatus)
+        if (response.ResponseStatus && response.ResponseDataset.Tables[0].Rows.Count > 0)
         {
             DataTable dt = response.ResponseDataset.Tables[0];
             
@@ -545,6 +552,7 @@ public partial class Admin_MF_frmMandateReport : FT.BasePage
                 strBuilder.Append(de.Key.ToString() + System.Environment.NewLine);
             }
             string strName = strBuilder.ToString();
+            pdfReader.Close();
 
             #region Fill Data
 
@@ -653,6 +661,10 @@ public partial class Admin_MF_frmMandateReport : FT.BasePage
                 
 
             #endregion
+        }
+        else
+        {
+            lblMessage.Text = "The mandate could not be downloaded.";
         }
     }
 
