@@ -235,10 +235,8 @@ public partial class Admin_MF_frmMandateReport : FT.BasePage
                 grdMandateReport.PageSize = 5;
                 ClientIdSearchUC.BindGroupId();
                 BindBank();
-                TimeSpan TS = TimeSpan.FromDays(Convert.ToDouble(0));
-                DateTime firstDayOfMonth = DateTime.Today.Subtract(TS);
 
-                DateTimePickerUCFrom.Text = firstDayOfMonth.ToString("dd-MM-yyyy");
+                DateTimePickerUCFrom.Text = DateTime.Today.ToString("dd-MM-yyyy");
                 txtStartTime.Value = MFConfigManager.MF_ORDERBOOK_DEFAULT_FROMTIME_RANGE + ":00";
                 txtEndTime.Value = MFConfigManager.MF_ORDERBOOK_DEFAULT_TOTIME_RANGE + ":00";
 
@@ -360,7 +358,7 @@ public partial class Admin_MF_frmMandateReport : FT.BasePage
 
             Database db = DatabaseFactory.CreateDatabase(SessionManager.GetLoggedinUser.UserInfo.WEBADMINConString, true);
 
-            DataSet dsMFAMC = db.ExecuteDataSet("stp_WAGetBankList", String.Empty, strBankName, Convert.ToInt32("-1"), SessionManager.GetLoggedinUser.UserId, SessionManager.GetLoggedinUser.GroupId, IsPlazaMode());
+            DataSet dsMFAMC = db.ExecuteDataSet("stp_WAGetBankList", String.Empty, strBankName, -1, SessionManager.GetLoggedinUser.UserId, SessionManager.GetLoggedinUser.GroupId, IsPlazaMode());
 
             ddlBankName.AppendDataBoundItems = true;
             ddlBankName.Items.Add(new ListItem { Value = "0", Text = "All" });
@@ -549,7 +547,7 @@ public partial class Admin_MF_frmMandateReport : FT.BasePage
             System.Text.StringBuilder strBuilder = new System.Text.StringBuilder();
             foreach (KeyValuePair<string, AcroFields.Item> de in pdfReader.AcroFields.Fields)
             {
-                strBuilder.Append(de.Key.ToString() + System.Environment.NewLine);
+                strBuilder.Append(de.Key + System.Environment.NewLine);
             }
             string strName = strBuilder.ToString();
             pdfReader.Close();
