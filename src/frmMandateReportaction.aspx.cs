@@ -358,11 +358,11 @@ public partial class Admin_MF_frmMandateReport : FT.BasePage
 
             Database db = DatabaseFactory.CreateDatabase(SessionManager.GetLoggedinUser.UserInfo.WEBADMINConString, true);
 
-            DataSet dsMFAMC = db.ExecuteDataSet("stp_WAGetBankList", String.Empty, strBankName, -1, SessionManager.GetLoggedinUser.UserId, SessionManager.GetLoggedinUser.GroupId, IsPlazaMode());
+            DataSet dsBank = db.ExecuteDataSet("stp_WAGetBankList", String.Empty, strBankName, -1, SessionManager.GetLoggedinUser.UserId, SessionManager.GetLoggedinUser.GroupId, IsPlazaMode());
 
             ddlBankName.AppendDataBoundItems = true;
             ddlBankName.Items.Add(new ListItem { Value = "0", Text = "All" });
-            ddlBankName.DataSource = dsMFAMC.Tables[0];
+            ddlBankName.DataSource = dsBank.Tables[0];
             ddlBankName.DataTextField = "Bank Name";
             ddlBankName.DataValueField = "Bank Id";
 
@@ -570,9 +570,9 @@ public partial class Admin_MF_frmMandateReport : FT.BasePage
             byte[] sMobileNoByte = (byte[])dt.Rows[0]["sMobileNo"];
             byte[] sEmailByte = (byte[])dt.Rows[0]["sEmail"];
 
-            string uncompressField = GenericMethods.UnCompress(sEmailByte);
+            string uncompressFieldEmail = GenericMethods.UnCompress(sEmailByte);
             string uncompressFieldMobileNo = GenericMethods.UnCompress(sMobileNoByte);
-            string bankNameAmount = dt.Rows[0]["nAmount"].ToString();
+            string amount = dt.Rows[0]["nAmount"].ToString();
             string amountInWords = dt.Rows[0]["sAmountInWords"].ToString();
 
             string currentDate = dt.Rows[0]["Date"].ToString();
@@ -620,8 +620,8 @@ public partial class Admin_MF_frmMandateReport : FT.BasePage
                 pdfFormFields.SetField("txtReference1", sMandateId);
                 pdfFormFields.SetField("txtReference2", sBSEUCC);
                 pdfFormFields.SetField("txtAmtOfRupees", amountInWords);
-                pdfFormFields.SetField("txtRupees", bankNameAmount);
-                pdfFormFields.SetField("txtEmail", uncompressField);
+                pdfFormFields.SetField("txtRupees", amount);
+                pdfFormFields.SetField("txtEmail", uncompressFieldEmail);
                 pdfFormFields.SetField("txtDay", date);
                 pdfFormFields.SetField("txtMonth", month);
                 pdfFormFields.SetField("txtYear", year);
